@@ -60,15 +60,15 @@ public class Player : Actor
 		controls = new Controls();
 
 		// Keyboard left/right
-		controls.Left.AddDefaultBinding(Key.LeftArrow);
-		controls.Right.AddDefaultBinding(Key.RightArrow);
-		controls.Up.AddDefaultBinding(Key.UpArrow);
-		controls.Down.AddDefaultBinding(Key.DownArrow);
+		controls.Left.AddDefaultBinding(InControl.Key.LeftArrow);
+		controls.Right.AddDefaultBinding(InControl.Key.RightArrow);
+		controls.Up.AddDefaultBinding(InControl.Key.UpArrow);
+		controls.Down.AddDefaultBinding(InControl.Key.DownArrow);
 
-		controls.Left.AddDefaultBinding(Key.A);
-		controls.Right.AddDefaultBinding(Key.D);
-		controls.Up.AddDefaultBinding(Key.W);
-		controls.Down.AddDefaultBinding(Key.S);
+		controls.Left.AddDefaultBinding(InControl.Key.A);
+		controls.Right.AddDefaultBinding(InControl.Key.D);
+		controls.Up.AddDefaultBinding(InControl.Key.W);
+		controls.Down.AddDefaultBinding(InControl.Key.S);
 	}
 
 	// reset

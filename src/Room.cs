@@ -189,8 +189,8 @@ public class Room : MonoBehaviour {
 		// so this runs first.
 		loadHazards(hardMode);
 
-		updateTileset();
 		forceRebuildMap();
+		updateTileset();
 		var color = new Color(1f, 1f, 1f, 0.35f);
 		// The rebuild recreates the shadow meshes, so the 35% alpha tint has to be applied
 		// afterwards, per vertex.
