@@ -21,7 +21,6 @@ public class Entity : MovieClip {
 
 	public virtual void init() {
 		reset();
-		updateRect();
 	}
 
 	public virtual void reset() {
