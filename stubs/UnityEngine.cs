@@ -369,7 +369,7 @@ namespace UnityEngine {
 				return null;
 			}
 			var file = Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault();
-			return file == null ? null : new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
+			return file == null ? null : new TextAsset { text = File.ReadAllText(file) };
 		}
 	}
 
