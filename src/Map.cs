@@ -80,6 +80,7 @@ public class Map : MonoBehaviour {
 	public void gotoNextRoom() {
 		forceCurrentMapFilename = string.Empty;
 		forceHardMode = false;
+		forceDarkRoom = false;
 		// This only advances the index; the caller must call reset to load the room.
 		currentRoom++;
 		if (currentRoom > floorRooms.Count) {

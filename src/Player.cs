@@ -471,9 +471,7 @@ public class Player : Actor
 	
 	public int CalcPathTileY(int sy)
 	{
-		// This divides by tileW, not tileH, so the result only matches PathTileY when tiles are
-		// square.
-		return Mathf.FloorToInt((float)sy / Game.tileW);
+		return Mathf.FloorToInt((float)sy / Game.tileH);
 	}
 
 	public virtual void handleMovement(float dt)

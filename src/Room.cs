@@ -316,7 +316,7 @@ public class Room : MonoBehaviour {
 							}
 						}
 					}
-					else if (tileID >= 96 && tileID <= 101) {
+					else if (tileID >= 97 && tileID <= 101) {
 						var newObject = spawnGameObjectPrefab("PuzzleLight", x, y);
 						if (newObject != null) {
 							// The puzzle cell on the Map layer is overwritten with a tile chosen

@@ -49,6 +49,8 @@ public class FloorTests {
 		Assert.False(game.darkAreaSprite.activeSelf);
 		game.map.forceReloadWithDarkMode(true);
 		Assert.True(game.darkAreaSprite.activeSelf);
+		game.playerCompletedRoom();
+		Assert.False(game.darkAreaSprite.activeSelf);
 	}
 
 	[Fact]
@@ -57,13 +59,16 @@ public class FloorTests {
 		var path = Path.Combine(Path.GetTempPath(), "own_room.tmx");
 		File.WriteAllText(path, "<map width=\"3\" height=\"2\" tilewidth=\"20\" tileheight=\"20\"><tileset firstgid=\"1\"/>"
 			+ "<layer name=\"Map\"><data encoding=\"csv\">513,513,424,\n513,513,513</data></layer>"
-			+ "<layer name=\"Objects\"><data encoding=\"csv\">0,0,0,\n0,4,0</data></layer></map>");
+			+ "<layer name=\"Objects\"><data encoding=\"csv\">0,0,96,\n0,4,0</data></layer></map>");
 		game.map.forceLoadCurrentRoom(path);
 		game.map.reset();
 		Assert.Equal(3, Play.room.mapTileW);
 		Assert.Equal("1,0", Play.Tile);
 		Assert.Equal(Direction.Up, Play.player.direction);
 		Assert.Equal(423, Play.room.tilemap.GetTileIdAtPosition(new Vector3(40, 20, 0), 0));
+		var button = Play.room.hazards[0].GetComponent<Button>();
+		Assert.Equal(4, button.type);
+		Assert.Equal(1, button.state);
 	}
 
 	[Fact]
