@@ -85,9 +85,9 @@ public class Room : MonoBehaviour {
 		mapH = forceHeight*Game.tileH;
 		mapTileW = forceWidth;
 		mapTileH = forceHeight;
-		var boxCollider2D = GetComponent<BoxCollider>();
-		boxCollider2D.size = new Vector3(mapW, mapH, 0);
-		boxCollider2D.center = new Vector3(mapW*0.5f, mapH*0.5f, 0);
+		var boxCollider = GetComponent<BoxCollider>();
+		boxCollider.size = new Vector3(mapW, mapH, 0);
+		boxCollider.center = new Vector3(mapW*0.5f, mapH*0.5f, 0);
 	}
 
 	public int invertCoordinate(int y) {
@@ -655,10 +655,10 @@ public class Room : MonoBehaviour {
 		}
 		objectsLayerHidden = false;
 		secretAreaShown = false;
-		var boxCollider2D = GetComponent<BoxCollider>();
+		var boxCollider = GetComponent<BoxCollider>();
 		// The center shift adds to the current value, so it accumulates unless updateDimensions
 		// resets the center in between.
-		boxCollider2D.center += (mapOffset + new Vector3(-10, -10, 0));
+		boxCollider.center += (mapOffset + new Vector3(-10, -10, 0));
 		tilemap.renderData.transform.position = mapOffset;
 	}
 
