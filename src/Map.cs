@@ -33,11 +33,11 @@ public class SpawnList<T> {
 		}
 		var randomNumber = Random.Range(0, totalProbability);
 		foreach (var t in spawnList) {
-			var itemSpawn = ((ItemSpawn) (object) t);
+			var itemSpawn = (ItemSpawn) (object) t;
 			// Ranges are half-open, so a roll that falls in no range returns default(T).
 			if (randomNumber >= itemSpawn.minRange && randomNumber < itemSpawn.maxRange) {
 				if (t is T) {
-					return (T) t;
+					return t;
 				}
 				try {
 					return (T) System.Convert.ChangeType(t, typeof(T));
@@ -125,7 +125,7 @@ public class Map : MonoBehaviour {
 				// The chance rises with depth. With r = clamp((floor-1)*10, 0, 100), a roll in [r,
 				// 100] must reach 100 - r. Floor 1 almost never qualifies, floor 3 gives
 				// (100-80)/(100-20) = 25%, and floor 6 and deeper always do.
-				roomMetaData.hardMode = Random.Range(randomRange, 100f) >= 100f - randomRange ? true : false;
+				roomMetaData.hardMode = Random.Range(randomRange, 100f) >= 100f - randomRange;
 				roomMetaData.darkRoom = false;
 				if (dungeonFloorNum >= 2) {
 					// The int roll is 0..99, so from floor 2 on a room is dark 30% of the time

@@ -808,9 +808,7 @@ public class Player : Actor
 
 	public void testButtons()
 	{
-		int i;
-
-		for (i = 0; i < Game.Instance.map.room.hazards.Count; i++)
+		for (int i = 0; i < Game.Instance.map.room.hazards.Count; i++)
 		{
 			Entity e = Game.Instance.map.room.hazards[i].GetComponent<Entity>();
 
@@ -870,7 +868,7 @@ public class Player : Actor
 
 	public void testCollapsingTile()
 	{
-		CollapsingTile temp = null as CollapsingTile;
+		CollapsingTile collapsingTile = null;
 		
 		for (int i = 0; i < Game.Instance.map.room.hazards.Count; i++)
 		{
@@ -894,7 +892,7 @@ public class Player : Actor
 					// in another state the loop still stops and onCollapsingTile ends up null.
 					if (c.state == 0)
 					{
-						temp = c;
+						collapsingTile = c;
 					}
 					
 					break;
@@ -902,7 +900,7 @@ public class Player : Actor
 			}
 		}
 		
-		onCollapsingTile = temp;
+		onCollapsingTile = collapsingTile;
 	}
 
 
@@ -996,7 +994,7 @@ public class Player : Actor
 
 	public void testMovingPlatforms()
 	{
-		MovingPlatform mp = null as MovingPlatform;
+		MovingPlatform mp = null;
 		
 		for (int i = 0; i < Game.Instance.map.room.platforms.Count; i++)
 		{
@@ -1046,9 +1044,7 @@ public class Player : Actor
 
 	public void testPuzzles()
 	{
-		int i;
-		
-		for (i = 0; i < Game.Instance.map.room.puzzles.Count; i++)
+		for (int i = 0; i < Game.Instance.map.room.puzzles.Count; i++)
 		{
 			Entity e = Game.Instance.map.room.puzzles[i].GetComponent<Entity>();
 			

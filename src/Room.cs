@@ -604,8 +604,7 @@ public class Room : MonoBehaviour {
 
 	public int GetTileID(int x, int y, int layer = 0) {
 		// The +1 makes IDs count from 1, and loadHazards treats 0 and below as an empty cell.
-		var tileID = tilemap.GetTileIdAtPosition(new Vector3(x*Game.tileW, y*Game.tileH, 0), layer) + 1;
-		return tileID;
+		return tilemap.GetTileIdAtPosition(new Vector3(x*Game.tileW, y*Game.tileH, 0), layer) + 1;
 	}
 
 	/// <summary>

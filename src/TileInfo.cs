@@ -11,7 +11,7 @@ public class TileInfo
 	{
 		Reset();
 	}
-	/// Defines all the tiles that are walkable. Eveything else has no collisions.
+	/// Defines all the tiles that are walkable. Everything else has no collisions.
 	//  Edit these if you add new tiles!
 
 	private List<int> walkableTiles = new List<int>();
@@ -241,8 +241,6 @@ public class TileInfo
 	{
 		int collisionLayer = MapImporter.FindLayer(tilemap, "Collisions");
 		int layerMap = MapImporter.FindLayer(tilemap, "Map");
-		
-		int iter = 0;
 	}
 
 	public void ProcessTilemapCollisions(string path)
@@ -272,7 +270,7 @@ public class TileInfo
 					{
 						// Ids are kept as read from the file, without the +1 shift, and the string
 						// ends with ", ".
-						collisionTileString += (id).ToString() + ", ";
+						collisionTileString += id.ToString() + ", ";
 					}
 				}
 			}
